@@ -22,10 +22,10 @@ namespace FirstSlice
         public MainWindow()
         {
             InitializeComponent();
-            RoleTable.Items = Helper.GetContext().Roles.ToList();
+            RoleTable.ItemsSource = Helper.GetContext().Roles.ToList();
             // Loading each user's role with the query lets the Роль column, bound to FkRole.Name,
             // show it.
-            UserTable.Items = Helper.GetContext().Users
+            UserTable.ItemsSource = Helper.GetContext().Users
                 .Include(x => x.FkRole)
                 .ToList();
         }
@@ -39,7 +39,7 @@ namespace FirstSlice
             await userWindow.ShowDialog(this);
             // The grid holds a plain list that does not report changes, so a fresh list is
             // assigned after every change.
-            UserTable.Items = Helper.GetContext().Users
+            UserTable.ItemsSource = Helper.GetContext().Users
                 .Include(x => x.FkRole)
                 .ToList();
         }
@@ -53,7 +53,7 @@ namespace FirstSlice
             Helper.GetContext().Users.Remove(selectedUser);
             Helper.GetContext().SaveChanges();
 
-            UserTable.Items = Helper.GetContext().Users
+            UserTable.ItemsSource = Helper.GetContext().Users
                 .Include(x => x.FkRole)
                 .ToList();
         }
@@ -68,7 +68,7 @@ namespace FirstSlice
 
             await userWindow.ShowDialog(this);
 
-            UserTable.Items = Helper.GetContext().Users
+            UserTable.ItemsSource = Helper.GetContext().Users
                 .Include(x => x.FkRole)
                 .ToList();
         }
@@ -78,7 +78,7 @@ namespace FirstSlice
             RoleWindow role = new RoleWindow();
 
             await role.ShowDialog(this);
-            RoleTable.Items = Helper.GetContext().Roles.ToList();
+            RoleTable.ItemsSource = Helper.GetContext().Roles.ToList();
         }
 
         private void OnDeleteRoleClick(object sender, RoutedEventArgs e)
@@ -89,7 +89,7 @@ namespace FirstSlice
             Helper.GetContext().Roles.Remove(selectedUser);
             Helper.GetContext().SaveChanges();
 
-            RoleTable.Items = Helper.GetContext().Roles.ToList();
+            RoleTable.ItemsSource = Helper.GetContext().Roles.ToList();
         }
 
         private async void OnRoleTableDoubleTapped(object sender, RoutedEventArgs e)
@@ -99,7 +99,7 @@ namespace FirstSlice
             RoleWindow roleWindow = new RoleWindow(role);
 
             await roleWindow.ShowDialog(this);
-            RoleTable.Items = Helper.GetContext().Roles.ToList();
+            RoleTable.ItemsSource = Helper.GetContext().Roles.ToList();
         }
     }
 }

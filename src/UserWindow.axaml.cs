@@ -17,7 +17,7 @@ public partial class UserWindow : Window
     {
         InitializeComponent();
 
-        ComboRole.Items = Helper.GetContext().Roles.ToList();
+        ComboRole.ItemsSource = Helper.GetContext().Roles.ToList();
     }
 
     public UserWindow(User user)
@@ -30,7 +30,7 @@ public partial class UserWindow : Window
         TextBirthday.Text = user_.Birthday;
         TextAddress.Text = user_.Address;
         TextPhoneNumber.Text = user_.Phonenumber;
-        ComboRole.Items = Helper.GetContext().Roles.ToList();
+        ComboRole.ItemsSource = Helper.GetContext().Roles.ToList();
         // Selection is matched by reference against the role list just loaded, so it shows only if
         // FkRole is that same instance.
         ComboRole.SelectedItem = user_.FkRole;
