@@ -5,7 +5,6 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
-using FirstSlice;
 using FirstSlice.Models;
 using System;
 using System.Collections.Generic;
