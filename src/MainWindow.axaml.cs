@@ -62,6 +62,9 @@ namespace FirstSlice
         {
             DataGrid grid = sender as DataGrid;
             User user = grid.SelectedItem as User;
+            // A double-tap with no row selected, such as on the header, opens no dialog.
+            if (user == null)
+                return;
             // Passing the selected user opens the dialog on that record, while the parameterless
             // form starts a new one.
             UserWindow userWindow = new UserWindow(user);
@@ -96,6 +99,8 @@ namespace FirstSlice
         {
             DataGrid grid = sender as DataGrid;
             Role role = grid.SelectedItem as Role;
+            if (role == null)
+                return;
             RoleWindow roleWindow = new RoleWindow(role);
 
             await roleWindow.ShowDialog(this);

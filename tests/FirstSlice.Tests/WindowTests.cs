@@ -56,7 +56,7 @@ public class WindowTests
         grid.SelectedItem = row;
         grid.RaiseEvent(new TappedEventArgs(InputElement.DoubleTappedEvent, null));
         Dispatcher.UIThread.RunJobs();
-        return (T)window.OwnedWindows.Single();
+        return (T)window.OwnedWindows.SingleOrDefault();
     }
 
     [AvaloniaFact]
@@ -103,6 +103,7 @@ public class WindowTests
         var (role, user) = Seed();
         var window = Open();
         var row = Rows<User>(window, "UserTable").Single(u => u.Id == user.Id);
+        Assert.Null(DoubleTap<UserWindow>(window, "UserTable", null));
 
         var dialog = DoubleTap<UserWindow>(window, "UserTable", row);
         Assert.Equal(user.Fullname, dialog.FindControl<TextBox>("TextFullName").Text);
@@ -165,6 +166,7 @@ public class WindowTests
         var (role, _) = Seed();
         var window = Open();
         var row = Rows<Role>(window, "RoleTable").Single(r => r.Id == role.Id);
+        Assert.Null(DoubleTap<RoleWindow>(window, "RoleTable", null));
 
         var dialog = DoubleTap<RoleWindow>(window, "RoleTable", row);
         Assert.Equal(role.Name, dialog.FindControl<TextBox>("TextName").Text);
