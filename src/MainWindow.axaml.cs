@@ -86,10 +86,10 @@ namespace FirstSlice
 
         private void OnDeleteRoleClick(object sender, RoutedEventArgs e)
         {
-            var selectedUser = RoleTable.SelectedItem as Role;
-            if (selectedUser == null)
+            var selectedRole = RoleTable.SelectedItem as Role;
+            if (selectedRole == null)
                 return;
-            Helper.GetContext().Roles.Remove(selectedUser);
+            Helper.GetContext().Roles.Remove(selectedRole);
             Helper.GetContext().SaveChanges();
 
             RoleTable.ItemsSource = Helper.GetContext().Roles.ToList();
