@@ -78,9 +78,9 @@ namespace FirstSlice
 
         private async void OnAddRoleClick(object sender, RoutedEventArgs e)
         {
-            RoleWindow role = new RoleWindow();
+            RoleWindow roleWindow = new RoleWindow();
 
-            await role.ShowDialog(this);
+            await roleWindow.ShowDialog(this);
             RoleTable.ItemsSource = Helper.GetContext().Roles.ToList();
         }
 
