@@ -52,15 +52,15 @@ public partial class UserWindow : Window
         else if (user_ != null)
         {
 
-            var role_ = ComboRole.SelectedItem as Role;
+            var role = ComboRole.SelectedItem as Role;
 
             user_.Fullname = TextFullName.Text;
             user_.Address = TextAddress.Text;
             user_.Birthday = TextBirthday.Text;
             user_.Phonenumber = TextPhoneNumber.Text;
-            user_.FkRole = role_;
+            user_.FkRole = role;
             // The foreign key is set alongside the navigation so both agree before saving.
-            user_.FkRoleId = role_.Id;
+            user_.FkRoleId = role.Id;
 
             // Update marks every property of the user as modified, so SaveChanges writes all
             // columns rather than only the edited ones.
@@ -72,14 +72,14 @@ public partial class UserWindow : Window
         else
         {
             var user = new User();
-            var role_ = ComboRole.SelectedItem as Role;
+            var role = ComboRole.SelectedItem as Role;
 
             user.Fullname = TextFullName.Text;
             user.Address = TextAddress.Text;
             user.Birthday = TextBirthday.Text;
             user.Phonenumber = TextPhoneNumber.Text;
-            user.FkRole = role_;
-            user.FkRoleId = role_.Id;
+            user.FkRole = role;
+            user.FkRoleId = role.Id;
 
             Helper.GetContext().Add(user);
             Helper.GetContext().SaveChanges();
